@@ -227,7 +227,7 @@ namespace GaldeRio.VirtualRobotRacing
 
         public void SendSignalToArena(ArenaSignals signal)
         {
-            if (signal == ArenaSignals.ReadyForStart)
+            if (signal == ArenaSignals.RobotIsReady)
             {
                 DroneRace.Current.NotifyReady(this);
             }

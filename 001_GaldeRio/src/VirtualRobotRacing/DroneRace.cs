@@ -115,11 +115,11 @@ namespace GaldeRio.VirtualRobotRacing
                 }
                 else
                 {
-                    // Powering on before the StandBy signal is a QuickStart fault, and this is
+                    // Powering on before the RobotsPowerOn signal is a PoweredOnPrematurely fault, and this is
                     // checked every step until the state advances.
                     if (this.Drone.IsPoweredOn)
                     {
-                        this.ActivateFault(RaceFault.Types.QuickStart);
+                        this.ActivateFault(RaceFault.Types.PoweredOnPrematurely);
                     }
 
                     if (this.WaitTimer > 0)
@@ -128,7 +128,7 @@ namespace GaldeRio.VirtualRobotRacing
                     }
                     else
                     {
-                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.StandBy);
+                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.RobotsPowerOn);
                         this.WaitTimer = 1;
                         this.CurrState = States.AwaitingPowerOn;
                         this.SndReady.Play();
@@ -147,7 +147,7 @@ namespace GaldeRio.VirtualRobotRacing
                     }
                     else
                     {
-                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.PowerCheck);
+                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.RequestReadyStatus);
                         this.WaitTimer = 1;
                         this.CurrState = States.AwaitingReady;
                         this.SndReady.Play();
@@ -165,7 +165,7 @@ namespace GaldeRio.VirtualRobotRacing
                     }
                     else
                     {
-                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.Start);
+                        this.Drone.ContConn.ReceiveSignal(ArenaSignals.StartRacing);
                         this.CurrState = States.Racing;
                         this.SndStart.Play();
                     }
@@ -194,17 +194,17 @@ namespace GaldeRio.VirtualRobotRacing
                     }
 
                     this.CurrState = States.Finished;
-                    this.Drone.ContConn.ReceiveSignal(ArenaSignals.Finish);
+                    this.Drone.ContConn.ReceiveSignal(ArenaSignals.RobotsPowerOff);
                 }
             }
 
-            // Any power-on outside the start-to-race window gets the Finish signal again on every
+            // Any power-on outside the start-to-race window gets the RobotsPowerOff signal again on every
             // step.
             if (this.CurrState < States.AwaitingPowerOn || this.CurrState >= States.Finished)
             {
                 if (this.Drone != null && this.Drone.IsPoweredOn)
                 {
-                    this.Drone.ContConn.ReceiveSignal(ArenaSignals.Finish);
+                    this.Drone.ContConn.ReceiveSignal(ArenaSignals.RobotsPowerOff);
                 }
             }
         }

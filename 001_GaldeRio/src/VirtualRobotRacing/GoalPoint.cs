@@ -60,7 +60,7 @@ namespace GaldeRio.VirtualRobotRacing
 
                 // The hit signal goes to the controller. The race notices HasBeenHit on its next
                 // FixedUpdate.
-                hitter.ContConn.ReceiveSignal(ArenaSignals.PositionAccomplished);
+                hitter.ContConn.ReceiveSignal(ArenaSignals.GoalAchieved);
             }
         }
     }

@@ -28,12 +28,13 @@ namespace GaldeRio.VirtualRobotRacing
 
         public void Update()
         {
-            // A new penalty restarts the timer, but the text updates only when the banner was
-            // hidden, so a penalty arriving during display keeps the old text.
+            // A new penalty restarts the timer and shows the newest penalty's text, also when the
+            // banner is already showing.
             if (DroneRace.Current.Penalties.Count > this.LastPenaltyCount)
             {
                 this.LastPenaltyCount = DroneRace.Current.Penalties.Count;
                 this.Timer = 0;
+                this.Banner.gameObject.SetActive(false);
             }
 
             if (this.Timer >= 0)

@@ -49,13 +49,13 @@ namespace GaldeRio.VirtualRobotRacing
                 // Each step outside stabilize puts the original drag back.
                 Drone.Rb.angularDrag = OrigAD;
 
-                // Clamps to [-1,1] and writes the value back. Yaw and roll are negated on every
-                // step, so a value left unchanged flips sign on the next physics step.
+                // Clamps to [-1,1] and writes the value back. Yaw and roll are applied negated,
+                // while the controller's own values keep their sign from step to step.
                 PitchTorqueX = Math.Max(-1, Math.Min(1, PitchTorqueX));
-                YawTorqueY = Math.Max(-1, Math.Min(1, -YawTorqueY));
-                RollTorqueZ = Math.Max(-1, Math.Min(1, -RollTorqueZ));
+                YawTorqueY = Math.Max(-1, Math.Min(1, YawTorqueY));
+                RollTorqueZ = Math.Max(-1, Math.Min(1, RollTorqueZ));
 
-                Drone.Rb.AddRelativeTorque((float)PitchTorqueX * ForceMultiplier, (float)YawTorqueY * ForceMultiplier, (float)RollTorqueZ * ForceMultiplier, ForceMode.Acceleration);
+                Drone.Rb.AddRelativeTorque((float)PitchTorqueX * ForceMultiplier, (float)-YawTorqueY * ForceMultiplier, (float)-RollTorqueZ * ForceMultiplier, ForceMode.Acceleration);
 
                 // The mean of the absolute torques, cubed, keeps quiet sounds quiet. For example,
                 // all at 1 gives 0.75 volume, and all at 0.5 gives 0.125 × 0.75 ≈ 0.094.

@@ -13,7 +13,7 @@ namespace GaldeRio.VirtualRobotRacing
     public class RunningStatsScreen : CSharpBehaviour
     {
         /// <summary>
-        /// Red shows before the race and after a fault, yellow shows while waiting for ready, and
+        /// Red shows before the race and after it, yellow shows while waiting for ready, and
         /// green shows otherwise. This depends on the order of the States enum.
         /// </summary>
         public Image ImgRedLight;
@@ -63,7 +63,7 @@ namespace GaldeRio.VirtualRobotRacing
 
         public void RefreshDisplay()
         {
-            if (Race.CurrState <= DroneRace.States.CooldownFinished || Race.CurrState >= DroneRace.States.RaceFault)
+            if (Race.CurrState <= DroneRace.States.AwaitingPowerOn || Race.CurrState >= DroneRace.States.Finished)
             {
                 ImgRedLight.enabled = true;
                 ImgYellowLight.enabled = false;

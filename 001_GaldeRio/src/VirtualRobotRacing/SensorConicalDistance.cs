@@ -60,7 +60,7 @@ namespace GaldeRio.VirtualRobotRacing
         {
             if (session.SimOptions.VisibleDistanceSensors)
             {
-                // These match GetDistance: PositiveX turns about the right axis, and PositiveY
+                // These match GetDistance: Bottom turns about the right axis, and Right
                 // turns about the up axis.
                 LaserPointers[1].transform.localRotation = Quaternion.Euler((float)ConeAngle, 0, 0);
                 LaserPointers[2].transform.localRotation = Quaternion.Euler((float)-ConeAngle, 0, 0);
@@ -72,19 +72,19 @@ namespace GaldeRio.VirtualRobotRacing
         public double GetDistance(ConicalDistanceTargets tgt)
         {
             Vector3 forward = transform.forward;
-            if (tgt == ConicalDistanceTargets.PositiveX)
+            if (tgt == ConicalDistanceTargets.Bottom)
             {
                 forward = Quaternion.AngleAxis((float)ConeAngle, transform.right) * forward;
             }
-            else if (tgt == ConicalDistanceTargets.NegativeX)
+            else if (tgt == ConicalDistanceTargets.Top)
             {
                 forward = Quaternion.AngleAxis((float)-ConeAngle, transform.right) * forward;
             }
-            else if (tgt == ConicalDistanceTargets.NegativeY)
+            else if (tgt == ConicalDistanceTargets.Left)
             {
                 forward = Quaternion.AngleAxis((float)-ConeAngle, transform.up) * forward;
             }
-            else if (tgt == ConicalDistanceTargets.PositiveY)
+            else if (tgt == ConicalDistanceTargets.Right)
             {
                 forward = Quaternion.AngleAxis((float)ConeAngle, transform.up) * forward;
             }

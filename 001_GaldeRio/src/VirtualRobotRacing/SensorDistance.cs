@@ -108,9 +108,9 @@ namespace GaldeRio.VirtualRobotRacing
         {
             Vector3 dir = Vector3.up;
 
-            // Upward and Downward follow gravity rather than the drone's tilt. With zero gravity
+            // AntiGravity and WithGravity follow gravity rather than the drone's tilt. With zero gravity
             // they fall back to world down and up.
-            if (Orientation == SensorOrientations.Downward || Orientation == SensorOrientations.Upward)
+            if (Orientation == SensorOrientations.WithGravity || Orientation == SensorOrientations.AntiGravity)
             {
                 // If physics gravity is zero, these will cast straight down/up.
                 // You can use this to imagine a planet where "down" is always
@@ -124,7 +124,7 @@ namespace GaldeRio.VirtualRobotRacing
                     dir = Physics.gravity.normalized;
                 }
 
-                if (Orientation == SensorOrientations.Upward)
+                if (Orientation == SensorOrientations.AntiGravity)
                 {
                     dir = -dir;
                 }
@@ -136,12 +136,12 @@ namespace GaldeRio.VirtualRobotRacing
                 switch (Orientation)
                 {
                     case SensorOrientations.Custom: dir = CustomOrientation.forward; break;
-                    case SensorOrientations.Front: dir = Drone.transform.forward; break;
-                    case SensorOrientations.Back: dir = -Drone.transform.forward; break;
-                    case SensorOrientations.Left: dir = -Drone.transform.right; break;
-                    case SensorOrientations.Right: dir = Drone.transform.right; break;
-                    case SensorOrientations.Below: dir = -Drone.transform.up; break;
-                    case SensorOrientations.Above: dir = Drone.transform.up; break;
+                    case SensorOrientations.RobotForward: dir = Drone.transform.forward; break;
+                    case SensorOrientations.RobotBackward: dir = -Drone.transform.forward; break;
+                    case SensorOrientations.RobotLeft: dir = -Drone.transform.right; break;
+                    case SensorOrientations.RobotRight: dir = Drone.transform.right; break;
+                    case SensorOrientations.RobotDown: dir = -Drone.transform.up; break;
+                    case SensorOrientations.RobotUp: dir = Drone.transform.up; break;
                 }
             }
 

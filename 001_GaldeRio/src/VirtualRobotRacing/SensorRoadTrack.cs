@@ -54,9 +54,9 @@ namespace GaldeRio.VirtualRobotRacing
                 // Calc x: project drone onto road by converting to projected local vector (such that road is straight ahead)
                 var track = Quaternion.LookRotation((minVector2 - minVector1).normalized);
                 var trackOffset = Quaternion.Inverse(track) * (transform.position - minVector1);
-                // The sign is flipped, so positive means left of the line from node i to i+1. A
-                // drone 2 units to the right reads -2.
-                x = -trackOffset.x;
+                // Positive means right of the line from node i to i+1, as ITrackSensor has it. A
+                // drone 2 units to the right reads 2.
+                x = trackOffset.x;
             }
             else
             {
