@@ -36,6 +36,8 @@ namespace GaldeRio.Tests
             Assert.InRange(changes[2].frame - changes[1].frame, 50, 60);
             Assert.InRange(changes[3].frame - changes[2].frame, 50, 60);
             Assert.All(race.Goals, g => Assert.True(g.HasBeenHit));
+            // SampleAI shows cyan after the first and third GoalAchieved signal, green after StartRacing and the second.
+            Assert.Equal(LEDColors.Cyan, race.Drone.GetLEDColor(0));
             Assert.True(race.SndFinish.isPlaying);
             Assert.Null(race.Fault);
 
