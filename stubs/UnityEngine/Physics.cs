@@ -54,7 +54,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             foreach (var w in Object.FindObjectsOfType<WheelCollider>()) w.Drive(dt);
-            var colliders = Object.FindObjectsOfType<Collider>();
+            // Each box's body is looked up once a step, not once for every pair.
+            var colliders = Object.FindObjectsOfType<Collider>().Select(c => (box: c, body: c.attachedRigidbody)).ToArray();
             foreach (var b in Object.FindObjectsOfType<Rigidbody>())
             {
                 var acc = b.force + (b.useGravity ? gravity : Vector3.zero);
@@ -73,12 +74,13 @@ namespace UnityEngine
         /// Pushes the body out of the solid boxes it overlaps along the axis of least overlap and
         /// takes away its velocity into them; new contacts and new trigger overlaps are told to the body.
         /// </summary>
-        static void Collide(Rigidbody b, Collider[] colliders)
+        static void Collide(Rigidbody b, (Collider box, Rigidbody body)[] colliders)
         {
             var contacts = new HashSet<Collider>();
             var triggers = new HashSet<Collider>();
-            foreach (var own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == b))
-                foreach (var other in colliders.Where(c => c.attachedRigidbody != b))
+            var others = colliders.Where(c => c.body != b).Select(c => c.box).ToArray();
+            foreach (var own in colliders.Where(c => !c.box.isTrigger && c.body == b).Select(c => c.box))
+                foreach (var other in others)
                 {
                     own.GetBox(out var minA, out var maxA);
                     other.GetBox(out var minB, out var maxB);
