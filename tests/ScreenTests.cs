@@ -109,6 +109,7 @@ namespace GaldeRio.Tests
             var cam = slots[0].CurrCam;
             Assert.True(cam.Camera.enabled);
             Assert.Same(slots[0].RenderTexture, cam.Camera.targetTexture);
+            Assert.All(slots, s => Assert.Same(s.RenderTexture, s.Viewscreen.texture));
             Assert.InRange(Vector3.Angle(cam.transform.forward, robot.transform.position - cam.transform.position), 0, 2);
             Assert.True(cam.CurrentDisplayScore > 0);
 
@@ -120,6 +121,8 @@ namespace GaldeRio.Tests
             Game.Run("Play", "Quadcopter", "SkyTower", "SampleAI", "toggle Cinematic", "Start");
             Assert.Empty(Object.FindObjectsOfType<CinematicCamera>());
             Assert.Empty(Object.FindObjectsOfType<CinematicManager>());
+            Engine.Frame();
+            Assert.Equal(Object.FindObjectOfType<Camera>().transform.position, Object.FindObjectOfType<TransformMatcher>().Destination.position);
         }
 
         [Fact]

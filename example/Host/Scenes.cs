@@ -222,6 +222,7 @@ namespace Host
                 screen.Viewscreen = screen.gameObject.AddComponent<RawImage>();
                 screen.TxtLabel = Label(screen.transform, "Label");
                 screen.RenderTexture = new RenderTexture(320, 180, 24);
+                screen.Viewscreen.texture = screen.RenderTexture;
                 return screen;
             }).ToArray();
 
@@ -235,8 +236,10 @@ namespace Host
                 cam.AddComponent<CinematicCamera>().Label = label;
             }
 
+            var view = Go("ViewCamera", null, 0, 3, -15);
+            view.AddComponent<Camera>();
             var sky = Go("SkyDome");
-            sky.AddComponent<TransformMatcher>().With(m => { m.Source = Object.FindObjectOfType<Camera>().transform; m.Destination = sky.transform; m.CopyPosition = true; });
+            sky.AddComponent<TransformMatcher>().With(m => { m.Source = view.transform; m.Destination = sky.transform; m.CopyPosition = true; });
         }
     }
 }
