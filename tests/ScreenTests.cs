@@ -161,6 +161,17 @@ namespace GaldeRio.Tests
             matcher.Source.position = new Vector3(3, 4, 5);
             Engine.Frame();
             Assert.Equal(new Vector3(3, 4, 5), matcher.Destination.position);
+
+            // A first scene whose random-start windmill comes before the GameSession.
+            typeof(GameSession).GetProperty(nameof(GameSession.Session)).SetValue(null, null);
+            Engine.RegisterScene("WindmillFirst", () =>
+            {
+                new GameObject("Windmill").AddComponent<RotateBehaviour>().StartRandom = true;
+                new GameObject("GameSession").AddComponent<GameSession>();
+            });
+            Engine.LoadScene("WindmillFirst");
+            Engine.Frame();
+            Assert.DoesNotContain("NullReferenceException", Game.Output.ToString());
         }
 
         private static GameObject GameObjectNamed(string name) =>

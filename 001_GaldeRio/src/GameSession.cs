@@ -38,7 +38,8 @@ namespace GaldeRio
 
         public RaceResults Results { get; set; }
 
-        public void Start()
+        // Awake, so the session and its Random are set before any script's Start reads them.
+        public void Awake()
         {
             // A second instance, for example from reloading the menu scene, destroys itself so the
             // first instance's state survives.
