@@ -6,7 +6,8 @@ namespace GaldeRio.VirtualRobotRacing
     public class Arena : CSharpBehaviour, IArena
     {
         /// <summary>
-        /// Must match the layer mask 1&lt;&lt;15 that CinematicCamera uses for line-of-sight tests.
+        /// The layer of the arena's geometry, the only layer that the distance sensors and
+        /// CinematicCamera's line-of-sight tests hit.
         /// </summary>
         public const int ArenaLayer = 15;
 

@@ -108,8 +108,8 @@ namespace GaldeRio.VirtualRobotRacing
         {
             Vector3 targVec = drone.transform.position - this.transform.position;
             float dist = targVec.magnitude;
-            // Scores 0 when arena geometry on layer 15 blocks the line to the drone.
-            if(Physics.Raycast(new Ray(this.transform.position, targVec / dist), out RaycastHit hit, dist + 1, 1<<15))
+            // Scores 0 when arena geometry on the arena layer blocks the line to the drone.
+            if(Physics.Raycast(new Ray(this.transform.position, targVec / dist), out RaycastHit hit, dist + 1, 1 << Arena.ArenaLayer))
             {
                 if(hit.distance < dist)
                 {

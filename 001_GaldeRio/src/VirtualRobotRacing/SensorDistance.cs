@@ -92,16 +92,14 @@ namespace GaldeRio.VirtualRobotRacing
             }
 
             Ray ray = GetSensorRay();
-            System.Single len = 100;
-            // Only layer 15 is hit, within 100 units. A miss returns positive infinity, so callers
-            // must treat infinity as nothing in range.
-            int mask = (1 << 15);
-            if (Physics.Raycast(ray, out RaycastHit rv, len, mask))
+            // Only the arena layer is hit, within 100 units. A miss returns positive infinity, so
+            // callers must treat infinity as nothing in range.
+            if (Physics.Raycast(ray, out RaycastHit hit, 100, 1 << Arena.ArenaLayer))
             {
-                return rv.distance;
+                return hit.distance;
             }
 
-            return System.Double.PositiveInfinity;
+            return double.PositiveInfinity;
         }
 
         protected virtual Ray GetSensorRay()
