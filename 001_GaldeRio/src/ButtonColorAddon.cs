@@ -9,7 +9,7 @@ namespace GaldeRio
         private Graphic TargetGfx;
         public Button ListenTo;
 
-        private RectTransform LTRect;
+        private RectTransform ListenToRect;
 
         public Color NormalColor;
         public Color HilightColor;
@@ -36,7 +36,7 @@ namespace GaldeRio
             }
 
             // Cached once, so the hover test follows the button chosen at Start.
-            this.LTRect = this.ListenTo.GetComponent<RectTransform>();
+            this.ListenToRect = this.ListenTo.GetComponent<RectTransform>();
         }
 
         public void Update()
@@ -48,7 +48,7 @@ namespace GaldeRio
             {
                 toshow = this.DisabledColor;
             }
-            else if(RectTransformUtility.RectangleContainsScreenPoint(this.LTRect, Input.mousePosition))
+            else if(RectTransformUtility.RectangleContainsScreenPoint(this.ListenToRect, Input.mousePosition))
             {
                 if ( Input.GetMouseButton(0) )
                 {

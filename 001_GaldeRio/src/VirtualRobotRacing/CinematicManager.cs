@@ -66,7 +66,7 @@ namespace GaldeRio.VirtualRobotRacing
 
             // A busy slot is replaced only after it has held for over 5 s and the candidate beats
             // its camera by more than 10 points. Empty slots take priority in order.
-            float worstScore = 5;
+            float minHoldTime = 5;
             int slotChoice = -1;
             for(int s=0; s<this.Slots.Length; s++)
             {
@@ -75,7 +75,7 @@ namespace GaldeRio.VirtualRobotRacing
                     slotChoice = s;
                     break;
                 }
-                else if(this.Slots[s].HoldTime > worstScore && bestScore > this.Slots[s].CurrCam.CurrentDisplayScore + 10)
+                else if(this.Slots[s].HoldTime > minHoldTime && bestScore > this.Slots[s].CurrCam.CurrentDisplayScore + 10)
                 {
                     slotChoice = s;
                     break;

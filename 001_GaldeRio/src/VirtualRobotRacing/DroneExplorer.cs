@@ -138,14 +138,14 @@ namespace GaldeRio.VirtualRobotRacing
             var assemblyName = session.AiAssemblyNames[session.ChosenAiAssembly];
 
             this.ControllerAssembly = Assembly.LoadFile(assemblyName);
-            var Type = this.ControllerAssembly.GetType(Path.GetFileNameWithoutExtension(assemblyName) + ".Startup");
-            if (Type == null)
+            var startupType = this.ControllerAssembly.GetType(Path.GetFileNameWithoutExtension(assemblyName) + ".Startup");
+            if (startupType == null)
                 throw new Exception("Controller Assembly is missing Startup class");
 
             // Both Startup and the controller type need a public parameterless constructor.
-            var startup = (IStartup) Type.GetConstructor(new Type[0]).Invoke(null);
-            var classTp = startup.GetRobotControllerType();
-            var parameterlessConstructor = classTp.GetConstructor(new Type[0]);
+            var startup = (IStartup) startupType.GetConstructor(new Type[0]).Invoke(null);
+            var controllerType = startup.GetRobotControllerType();
+            var parameterlessConstructor = controllerType.GetConstructor(new Type[0]);
             if (parameterlessConstructor == null)
                 throw new Exception("Controller class is missing parameterless constructor");
 

@@ -16,7 +16,7 @@ namespace GaldeRio.VirtualRobotRacing
         public double RollTorqueZ { get; set; }
         public bool StabilizeSpin { get; set; }
 
-        private float OrigAD;
+        private float OrigAngularDrag;
 
         /// <summary>
         /// Records the rigidbody's starting angular drag, so normal control can restore it after a
@@ -27,7 +27,7 @@ namespace GaldeRio.VirtualRobotRacing
             if (Drone == null)
                 Drone = gameObject.GetComponentInParent<DroneExplorer>();
 
-            OrigAD = Drone.Rb.angularDrag;
+            OrigAngularDrag = Drone.Rb.angularDrag;
         }
 
         public void FixedUpdate()
@@ -47,7 +47,7 @@ namespace GaldeRio.VirtualRobotRacing
             else
             {
                 // Each step outside stabilize puts the original drag back.
-                Drone.Rb.angularDrag = OrigAD;
+                Drone.Rb.angularDrag = OrigAngularDrag;
 
                 // Clamps to [-1,1] and writes the value back. Yaw and roll are applied negated,
                 // while the controller's own values keep their sign from step to step.

@@ -10,7 +10,7 @@ namespace GaldeRio.VirtualRobotRacing
 
         public IRobotExplorer Robot { get { return Drone; } }
 
-        public int PropellerIndex { get; private set; }
+        public int WheelIndex { get; private set; }
 
         public double Radius { get { return Wheel.radius; } }
 
@@ -65,7 +65,7 @@ namespace GaldeRio.VirtualRobotRacing
         public void ApplyDrone(DroneExplorer robot, int index)
         {
             Drone = robot;
-            PropellerIndex = index;
+            WheelIndex = index;
 
             TargetDrive = TargetBrake = TargetSteer = 0;
             CurrDrive = CurrBrake = CurrSteer = 0;
@@ -111,8 +111,8 @@ namespace GaldeRio.VirtualRobotRacing
 
             float susp = Wheel.suspensionDistance;
             // With no ground contact, the wheel is shown at full suspension extension.
-            if (Wheel.GetGroundHit(out WheelHit loc))
-                susp = Vector3.Distance(loc.point + Wheel.transform.up * Wheel.radius, Wheel.transform.position);
+            if (Wheel.GetGroundHit(out WheelHit hit))
+                susp = Vector3.Distance(hit.point + Wheel.transform.up * Wheel.radius, Wheel.transform.position);
             // Smoothing keeps the visual suspension from jittering between frames.
             CurrSusp = CurrSusp * 0.5f + susp * 0.5f;
             Graphics.localPosition = GfxStartPos + Vector3.right * (Wheel.suspensionDistance * 0.5f - CurrSusp);
@@ -170,11 +170,11 @@ namespace GaldeRio.VirtualRobotRacing
 
         public void GetWheelSpinAxis(out double x, out double y, out double z)
         {
-            Vector3 locOffset = WheelCenterAxis.right;
-            locOffset = Quaternion.Inverse(Drone.transform.rotation) * locOffset;
-            x = locOffset.x;
-            y = locOffset.y;
-            z = locOffset.z;
+            Vector3 spinAxis = WheelCenterAxis.right;
+            spinAxis = Quaternion.Inverse(Drone.transform.rotation) * spinAxis;
+            x = spinAxis.x;
+            y = spinAxis.y;
+            z = spinAxis.z;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace GaldeRio.VirtualRobotRacing
         private Vector3 LastForward;
         private Vector3 LastUp;
         private Vector3 LastRight;
-        private Vector3 LastAccel;
+        private Vector3 LastAngularVelocity;
 
         public DroneExplorer Drone { get; private set; }
 
@@ -100,7 +100,7 @@ namespace GaldeRio.VirtualRobotRacing
                 forward_a_y = -forward_a_y;
 
             // Combine the axis deltas to come up with a final answer
-            LastAccel = new Vector3((forward_a_x + up_a_x) * 0.5f, (forward_a_y + right_a_y) * 0.5f, (right_a_z + up_a_z) * -0.5f);
+            LastAngularVelocity = new Vector3((forward_a_x + up_a_x) * 0.5f, (forward_a_y + right_a_y) * 0.5f, (right_a_z + up_a_z) * -0.5f);
 
             // These snapshots must be taken after this step's use, so the next step measures the
             // change from this one.
@@ -158,9 +158,9 @@ namespace GaldeRio.VirtualRobotRacing
             }
 
             // Returns degrees turned over the last physics step, not degrees per second.
-            x = LastAccel.x;
-            y = LastAccel.y;
-            z = LastAccel.z;
+            x = LastAngularVelocity.x;
+            y = LastAngularVelocity.y;
+            z = LastAngularVelocity.z;
         }
 
         public void GetGravity(out double x, out double y, out double z)

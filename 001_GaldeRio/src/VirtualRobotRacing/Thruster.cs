@@ -6,12 +6,12 @@ using UnityEngine;
 namespace GaldeRio.VirtualRobotRacing
 {
     /// <summary>
-    /// A drone propeller (fixed monorotor).
+    /// A drone thruster: a fixed nozzle whose force pushes against ThrustEnd's forward.
     /// </summary>
     public class Thruster : CSharpBehaviour, IRobotThruster
     {
         /// <summary>
-        /// Drone associated with this sensor.
+        /// Drone associated with this thruster.
         /// </summary>
         public DroneExplorer Drone { get; private set; }
         public IRobotExplorer Robot => Drone;

@@ -7,7 +7,7 @@ namespace GaldeRio.VirtualRobotRacing.Controllers
     public class RobotControllerConnection
     {
         private readonly IRobotExplorer Robot;
-        private readonly RobotController Cont;
+        private readonly RobotController Controller;
 
 
 
@@ -23,8 +23,8 @@ namespace GaldeRio.VirtualRobotRacing.Controllers
             }
 
             Robot = robot;
-            Cont = controller;
-            Cont.SetRobot(robot);
+            Controller = controller;
+            Controller.SetRobot(robot);
         }
 
 
@@ -34,12 +34,12 @@ namespace GaldeRio.VirtualRobotRacing.Controllers
         /// </summary>
         public void Update()
         {
-            Cont.Update();
+            Controller.Update();
         }
 
         public void ReceiveSignal(ArenaSignals signal)
         {
-            Cont.ReceiveSignal(signal);
+            Controller.ReceiveSignal(signal);
         }
     }
 }
