@@ -58,8 +58,8 @@ namespace GaldeRio
             if(tex == null)
             {
                 // Two zero ints mark a null texture, and the reader returns null for them.
-                this.Write((int) 0);
-                this.Write((int) 0);
+                this.Write(0);
+                this.Write(0);
                 return;
             }
 

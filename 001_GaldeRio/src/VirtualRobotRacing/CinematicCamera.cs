@@ -99,7 +99,7 @@ namespace GaldeRio.VirtualRobotRacing
                 {
                     // Once settled, the view breathes by up to 1 degree, or 5% of the angle when
                     // that is smaller.
-                    this.Camera.fieldOfView = this.CurrFOV + (Mathf.Sin((Time.timeSinceLevelLoad) * 1 + this.FocusFloatOffset.x) * Mathf.Min(1, this.CurrFOV * 0.05f));
+                    this.Camera.fieldOfView = this.CurrFOV + (Mathf.Sin(Time.timeSinceLevelLoad + this.FocusFloatOffset.x) * Mathf.Min(1, this.CurrFOV * 0.05f));
                 }
             }
         }

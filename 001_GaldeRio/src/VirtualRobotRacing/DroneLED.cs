@@ -22,8 +22,7 @@ namespace GaldeRio.VirtualRobotRacing
             this.CurrentColor = LEDColors.Off;
             // The material is copied so that changing emission here does not recolour every LED
             // sharing the asset.
-            this.Mat = this.Rend.sharedMaterial;
-            this.Mat = Instantiate(this.Mat);
+            this.Mat = Instantiate(this.Rend.sharedMaterial);
             this.Rend.sharedMaterial = this.Mat;
         }
 

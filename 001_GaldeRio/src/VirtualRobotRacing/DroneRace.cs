@@ -211,8 +211,6 @@ namespace GaldeRio.VirtualRobotRacing
 
         public void ActivateFault(RaceFault.Types faultTp)
         {
-            var newFault = new RaceFault(faultTp, this.RaceTimer);
-
             // Only one fault is kept. A later fault replaces the earlier one, and its time is the
             // race time at which it occurred.
             if (!this.SndFault.isPlaying)
@@ -220,7 +218,7 @@ namespace GaldeRio.VirtualRobotRacing
                 this.SndFault.Play();
             }
 
-            this.Fault = newFault;
+            this.Fault = new RaceFault(faultTp, this.RaceTimer);
         }
 
         public void PenalizeException(Exception e)

@@ -37,7 +37,7 @@ namespace GaldeRio.VirtualRobotRacing
             this.HasLitFuse = true;
             // Random delay of 0.1 to 1.1 seconds in unscaled time, so neighbouring fireworks do
             // not fire in unison.
-            yield return new WaitForSecondsRealtime((float) session.Random.NextDouble() * 1f + 0.1f);
+            yield return new WaitForSecondsRealtime((float) session.Random.NextDouble() + 0.1f);
             this.SndFire.pitch = (0.8f + (float) (session.Random.NextDouble() * 0.4f));
             this.SndFire.Play();
 

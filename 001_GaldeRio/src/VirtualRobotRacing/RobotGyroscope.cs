@@ -61,7 +61,7 @@ namespace GaldeRio.VirtualRobotRacing
                 // all at 1 gives 0.75 volume, and all at 0.5 gives 0.125 × 0.75 ≈ 0.094.
                 SndGyro.volume = Mathf.Pow((float)(Math.Abs(PitchTorqueX) + Math.Abs(YawTorqueY) + Math.Abs(RollTorqueZ)) / 3, 3) * 0.75f;
                 // Pitch rises from 0.9 up to 3.9 when all three torques are at full magnitude.
-                SndGyro.pitch = 0.9f + (float)(Math.Abs(PitchTorqueX) + Math.Abs(YawTorqueY) + Math.Abs(RollTorqueZ)) * 1;
+                SndGyro.pitch = 0.9f + (float)(Math.Abs(PitchTorqueX) + Math.Abs(YawTorqueY) + Math.Abs(RollTorqueZ));
             }
         }
 

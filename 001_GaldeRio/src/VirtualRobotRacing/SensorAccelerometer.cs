@@ -171,10 +171,9 @@ namespace GaldeRio.VirtualRobotRacing
                 return;
             }
 
-            var g = Physics.gravity;
             // Gravity in drone-local axes. Level and upright, this is about (0,-9.81,0) with
             // default gravity.
-            var localG = Quaternion.Inverse(Drone.transform.rotation) * g;
+            var localG = Quaternion.Inverse(Drone.transform.rotation) * Physics.gravity;
 
             x = localG.x;
             y = localG.y;

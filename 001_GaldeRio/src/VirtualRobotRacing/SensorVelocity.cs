@@ -32,8 +32,7 @@ namespace GaldeRio.VirtualRobotRacing
 
             // Only the rotation is removed, so speed stays in world units. Axes are x right, y up
             // and z forward, and all three are 0 while powered off.
-            var globalVelocity = Drone.Rb.velocity;
-            var relVelocity = UnityEngine.Quaternion.Inverse(Drone.transform.rotation) * globalVelocity;
+            var relVelocity = UnityEngine.Quaternion.Inverse(Drone.transform.rotation) * Drone.Rb.velocity;
 
             x = relVelocity.x;
             y = relVelocity.y;

@@ -74,7 +74,7 @@ namespace GaldeRio.VirtualRobotRacing
                 // Force points along -forward at the nozzle, so an off-centre thruster also adds
                 // torque. Below 0.001, no force is applied.
                 Drone.Rb.AddForceAtPosition(
-                    ThrustEnd.transform.forward * -(float)(CurrentThrustAmount * MaxThrust),
+                    ThrustEnd.forward * -(float)(CurrentThrustAmount * MaxThrust),
                     ThrustEnd.position,
                     ForceMode.Force
                 );
@@ -94,7 +94,7 @@ namespace GaldeRio.VirtualRobotRacing
             var flameScale = (float)(displayThrust + session.Random.NextDouble() * (displayThrust * 0.2) - (displayThrust * 0.1));
 
             FlameScaler.localScale = Vector3.one * flameScale;
-            Light.intensity = (float)displayThrust * MaxLightIntensity;
+            Light.intensity = displayThrust * MaxLightIntensity;
             Material.SetColor("_EmissionColor", new Color(displayThrust, displayThrust, displayThrust, 1f));
 
             SndThrust.volume = displayThrust;
