@@ -21,7 +21,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J10_InitializesOnceThenHandlesOneQueuedSignalPerUpdateInOrder()
+        public void InitializesOnceThenHandlesOneQueuedSignalPerUpdateInOrder()
         {
             Engine.Reset();
             var robot = new GameObject("robot").AddComponent<DroneExplorer>();
@@ -41,7 +41,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J10_WithoutARobotNothingIsBoundAndNothingRuns()
+        public void WithoutARobotNothingIsBoundAndNothingRuns()
         {
             var controller = new RecordingController();
             Assert.Throws<NullReferenceException>(() => new RobotControllerConnection(null, controller));

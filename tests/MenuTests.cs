@@ -8,14 +8,14 @@ using Object = UnityEngine.Object;
 
 namespace GaldeRio.Tests
 {
-    /// <summary>J1 to J7: the menus, the game session, the options and the arena's physics.</summary>
+    /// <summary>The menus, the game session, the options and the arena's physics.</summary>
     public class MenuTests
     {
         private static string[] Buttons() =>
             Object.FindObjectsOfType<Button>().Select(b => b.GetComponentInChildren<Text>().text).ToArray();
 
         [Fact]
-        public void J1_MainMenuShowsTheVersionPlaysAndExits()
+        public void MainMenuShowsTheVersionPlaysAndExits()
         {
             Game.Start();
             Assert.Equal("v" + Application.version, Object.FindObjectOfType<VersionText>().GetComponent<Text>().text);
@@ -26,7 +26,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J2_TheFirstSessionSurvivesSceneLoadsAndASecondCopyDestroysItself()
+        public void TheFirstSessionSurvivesSceneLoadsAndASecondCopyDestroysItself()
         {
             Game.Start();
             var session = GameSession.Session;
@@ -47,7 +47,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J3_ChoosingARobotStoresItAndOpensTheArenas()
+        public void ChoosingARobotStoresItAndOpensTheArenas()
         {
             Game.Start();
             Game.Run("Play", "Rover");
@@ -58,7 +58,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J4_OneButtonPerArenaAndACloneCallsItsOwnComponent()
+        public void OneButtonPerArenaAndACloneCallsItsOwnComponent()
         {
             Game.Start();
             Game.Run("Play", "Quadcopter");
@@ -76,7 +76,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J5_TheAIFolderIsScannedOnceAndEachDllGetsAButton()
+        public void TheAIFolderIsScannedOnceAndEachDllGetsAButton()
         {
             Game.Start(new[] { "SampleAI", "ProbeAI" });
             Game.Run("Play", "Quadcopter", "SkyTower");
@@ -93,7 +93,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J5_WithNoAIOnlyTheNonePanelShowsAndTheFolderIsMade()
+        public void WithNoAIOnlyTheNonePanelShowsAndTheFolderIsMade()
         {
             Game.Start(new string[0]);
             Game.Run("Play", "Quadcopter", "SkyTower");
@@ -103,7 +103,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J6_OptionsArePrefilledCheckedAndOnlyChangesBecomeOverrides()
+        public void OptionsArePrefilledCheckedAndOnlyChangesBecomeOverrides()
         {
             Game.Start();
             Game.Run("Play", "Quadcopter", "MoonTower", "SampleAI");
@@ -133,7 +133,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J7_TheArenaTakesGravityAndDragFromOverridesElseFromItsDefaults()
+        public void TheArenaTakesGravityAndDragFromOverridesElseFromItsDefaults()
         {
             Game.Start();
             Game.Run("Play", "Quadcopter", "MoonTower", "SampleAI", "type GravityX 1", "Start");

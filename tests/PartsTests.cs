@@ -8,7 +8,7 @@ using Xunit;
 namespace GaldeRio.Tests
 {
     /// <summary>
-    /// J12 to J16 and J21: the example robots' parts and sensors, driven through IRobotExplorer as
+    /// The example robots' parts and sensors, driven through IRobotExplorer as
     /// an AI drives them, while the passive AI only answers the arena.
     /// </summary>
     public class PartsTests
@@ -19,7 +19,7 @@ namespace GaldeRio.Tests
             Assert.True(Vector3.Distance(expected, actual) < within, $"expected {expected}, got {actual}");
 
         [Fact]
-        public void J12_PropellersRampLiftAndSpinTheirRotors()
+        public void PropellersRampLiftAndSpinTheirRotors()
         {
             IRobotExplorer robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -53,7 +53,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J13_ThrustersClampRampAndPushAlongTheNozzle()
+        public void ThrustersClampRampAndPushAlongTheNozzle()
         {
             IRobotExplorer robot = Game.Race("Rover", "RoadCourse", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -83,7 +83,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J14_WheelsClampTheirControlsAndEaseIntoTorqueAndSteering()
+        public void WheelsClampTheirControlsAndEaseIntoTorqueAndSteering()
         {
             IRobotExplorer robot = Game.Race("Rover", "RoadCourse", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -120,7 +120,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J15_GyroscopeTorquesKeepTheirSignAndStabilizingDampsSpin()
+        public void GyroscopeTorquesKeepTheirSignAndStabilizingDampsSpin()
         {
             IRobotExplorer robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -143,7 +143,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J16_FlyerSensorsReadTheRobotsRealState()
+        public void FlyerSensorsReadTheRobotsRealState()
         {
             IRobotExplorer robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -213,7 +213,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J16_TheRoadTrackSensorReadsPositiveRightOfTheCentreLine()
+        public void TheRoadTrackSensorReadsPositiveRightOfTheCentreLine()
         {
             IRobotExplorer robot = Game.Race("Rover", "RoadCourse", "PassiveAI");
             var drone = (DroneExplorer)robot;
@@ -225,7 +225,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J21_VisibleSensorsHoldLaserPointersThatFollowTheirRays()
+        public void VisibleSensorsHoldLaserPointersThatFollowTheirRays()
         {
             Game.Start();
             Game.Run("Play", "Quadcopter", "SkyTower", "PassiveAI", "toggle VisibleSensors", "Start");

@@ -10,14 +10,14 @@ using Object = UnityEngine.Object;
 
 namespace GaldeRio.Tests
 {
-    /// <summary>J8, J9, J11 and J17: the race, AI loading, power and LEDs, faults and penalties.</summary>
+    /// <summary>The race, AI loading, power and LEDs, faults and penalties.</summary>
     public class RaceTests
     {
         private static string[] ResultLines() =>
             Object.FindObjectOfType<ResultsScreen>().TxtStatus.Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
 
         [Fact]
-        public void J8_ARaceRunsItsStartSequenceGoalsAndFinishToTheResults()
+        public void ARaceRunsItsStartSequenceGoalsAndFinishToTheResults()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "SampleAI", DroneRace.States.NotStarted);
             var race = DroneRace.Current;
@@ -53,7 +53,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J8_OnlyTheCurrentGoalCounts()
+        public void OnlyTheCurrentGoalCounts()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var goals = DroneRace.Current.Goals;
@@ -69,7 +69,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J9_TheChosenDllsStartupBuildsTheController()
+        public void TheChosenDllsStartupBuildsTheController()
         {
             var robot = Game.Race("Rover", "RoadCourse", "SampleAI", DroneRace.States.AwaitingPowerOn);
             Assert.IsAssignableFrom<RobotController>(robot.Controller);
@@ -81,7 +81,7 @@ namespace GaldeRio.Tests
         [InlineData("NoStartup", "Controller Assembly is missing Startup class")]
         [InlineData("NoCtorAI", "Controller class is missing parameterless constructor")]
         [InlineData("BadCtorAI", "Controller class failed to construct")]
-        public void J9_AnAIThatCannotBeBuiltIsReported(string ai, string message)
+        public void AnAIThatCannotBeBuiltIsReported(string ai, string message)
         {
             var robot = Game.Race("Quadcopter", "SkyTower", ai, DroneRace.States.AwaitingPowerOn);
             Assert.Contains(message, Game.Output.ToString());
@@ -90,7 +90,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J11_PowerAndLEDs()
+        public void PowerAndLEDs()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             robot.SetLEDColor(1, LEDColors.Orange);
@@ -116,7 +116,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J17_PoweringOnEarlyIsAFaultThatFailsTheRaceAtItsFirstStep()
+        public void PoweringOnEarlyIsAFaultThatFailsTheRaceAtItsFirstStep()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "EarlyAI", DroneRace.States.Finished);
             var race = DroneRace.Current;
@@ -131,7 +131,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J17_ALeakedExceptionCosts15SecondsThenOneForEachRepeat()
+        public void ALeakedExceptionCosts15SecondsThenOneForEachRepeat()
         {
             Game.Race("Quadcopter", "SkyTower", "ThrowingAI", DroneRace.States.AwaitingPowerOn);
             Game.Until(() => DroneRace.Current.Penalties.Count >= 3);
@@ -141,7 +141,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J17_AHardCollisionCostsTimeOnlyWhileRacing()
+        public void AHardCollisionCostsTimeOnlyWhileRacing()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI", DroneRace.States.NotStarted);
             Game.Until(() => robot = DroneRace.Current.Drone);
@@ -164,7 +164,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J17_FaultAndPenaltyTexts()
+        public void FaultAndPenaltyTexts()
         {
             var fault = new RaceFault(RaceFault.Types.PoweredOnPrematurely, 3725.5f);
             Assert.Equal("1:02:05: Powered On Prematurely Fault", fault.ToString());

@@ -9,14 +9,14 @@ using Object = UnityEngine.Object;
 
 namespace GaldeRio.Tests
 {
-    /// <summary>J18 to J20, J22 and J23: race screens, results, cinematic mode, extras, the FV format.</summary>
+    /// <summary>Race screens, results, cinematic mode, extras, the FV format.</summary>
     public class ScreenTests
     {
         private static string Light(RunningStatsScreen s) =>
             (s.ImgRedLight.enabled ? "red" : "") + (s.ImgYellowLight.enabled ? "yellow" : "") + (s.ImgGreenLight.enabled ? "green" : "");
 
         [Fact]
-        public void J18_TheRaceScreenFollowsTheRace()
+        public void TheRaceScreenFollowsTheRace()
         {
             Game.Start();
             Game.Run("Play", "Quadcopter", "SkyTower", "PassiveAI", "Start");
@@ -45,7 +45,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J18_BannersShowTheFaultTheNewestPenaltyAndTheFinish()
+        public void BannersShowTheFaultTheNewestPenaltyAndTheFinish()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var race = DroneRace.Current;
@@ -74,7 +74,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J19_ResultsListTheRaceAndReplayRunsItAgain()
+        public void ResultsListTheRaceAndReplayRunsItAgain()
         {
             Game.Race("Rover", "RoadCourse", "SampleAI");
             DroneRace.Current.Penalize(RacePenalty.Types.Collision, 2.5f);
@@ -100,7 +100,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J20_CinematicCamerasFillTheViewscreensAndFollowTheRobot()
+        public void CinematicCamerasFillTheViewscreensAndFollowTheRobot()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "SampleAI");
             var slots = Object.FindObjectOfType<CinematicManager>().Slots;
@@ -126,7 +126,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J22_GoalFireworksAndTheRadioGoOffAfterAHit()
+        public void GoalFireworksAndTheRadioGoOffAfterAHit()
         {
             var robot = Game.Race("Quadcopter", "SkyTower", "PassiveAI");
             var radio = Object.FindObjectOfType<Radio>();
@@ -143,7 +143,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J22_ArenaExtrasMoveWaterPropsAndHelpers()
+        public void ArenaExtrasMoveWaterPropsAndHelpers()
         {
             Game.Race("Quadcopter", "SkyTower", "PassiveAI", DroneRace.States.NotStarted);
             Assert.Null(GameObjectNamed("EditorSpawnMarker"));
@@ -178,7 +178,7 @@ namespace GaldeRio.Tests
             Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
 
         [Fact]
-        public void J22_ButtonsFadeToTheirHoverPressedAndDisabledColours()
+        public void ButtonsFadeToTheirHoverPressedAndDisabledColours()
         {
             Game.Start();
             var play = Object.FindObjectsOfType<Button>().First(b => b.gameObject.name == "Play");
@@ -201,7 +201,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J22_TheRoadCentreLineDrawsAClosedLoop()
+        public void TheRoadCentreLineDrawsAClosedLoop()
         {
             Game.Race("Rover", "RoadCourse", "PassiveAI", DroneRace.States.NotStarted);
             var line = RoadCenterLine.Current;
@@ -219,7 +219,7 @@ namespace GaldeRio.Tests
         }
 
         [Fact]
-        public void J23_FVWriterAndReaderRoundTrip()
+        public void FVWriterAndReaderRoundTrip()
         {
             var texture = new Texture2D(2, 1);
             texture.SetPixels(new[] { new Color(1, 0, 0.5f, 1), new Color(0, 1, 0, 0) });
