@@ -89,7 +89,8 @@ namespace GaldeRio.VirtualRobotRacing
                 forward = Quaternion.AngleAxis((float)ConeAngle, transform.up) * forward;
             }
 
-            // Only the arena layer is hit, up to 100 units. A miss returns positive infinity, not 100.
+            // Only the arena layer is hit, up to 100 units. A miss returns positive infinity, not
+            // 100.
             if (Physics.Raycast(new Ray(transform.position, forward), out RaycastHit hit, 100f, 1 << Arena.ArenaLayer))
             {
                 return hit.distance;
